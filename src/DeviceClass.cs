@@ -195,9 +195,6 @@ namespace SambaPOSExt
                     Uri uri = new Uri(_url);
                     bool exit_ = false; 
 
-                    Task task = Task.Run(() => webClient.UploadValuesAsync(uri, _request));
-                    task.ConfigureAwait(false);
-                    task.Wait();
                     webClient.UploadValuesCompleted += new UploadValuesCompletedEventHandler((sender, e) =>
                     {
                         if (e.Error != null)
@@ -214,6 +211,9 @@ namespace SambaPOSExt
                         }
                         exit_ = true;
                     });
+                    Task task = Task.Run(() => webClient.UploadValuesAsync(uri, _request));
+                    task.ConfigureAwait(false);
+                    task.Wait();
                     while (!exit_)
                     {
                         Application.DoEvents();

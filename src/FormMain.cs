@@ -112,8 +112,7 @@ namespace SambaPOSExt
         /// <summary>
         /// Writes the result file the till reads. The finalization flag is set before any write, so
         /// a failed or timed-out write still makes every later call return early, including those
-        /// from FormClosing and FormClosed. The recorded fee is computed here as amount minus
-        /// realy, e.g. 10.50 - 10.00 = 0.50.
+        /// from FormClosing and FormClosed. The recorded fee is the one the caller passes.
         /// </summary>
         public void SaveLogs(string amount, bool status, bool refund, double fee, double realy, bool scroll = false)
         {
@@ -125,7 +124,7 @@ namespace SambaPOSExt
             var data = new PaymentClass();
             data.order = OrderID;
             data.amount = amount;
-            data.fee = Convert.ToDouble(amount) - realy;
+            data.fee = fee;
             data.status = status ? "true" : "false";
             data.unique = Unique;
             data.refund = refund;
@@ -313,8 +312,8 @@ namespace SambaPOSExt
 
 
             // ".00" is added only when there is no dot, so "12" becomes "12.00" and "12.5" stays
-            // "12.5". The device call below uses txtBoxAmount, not Amount.
-            Amount = txtBoxAmount.Contains(".") ? txtBoxAmount : txtBoxAmount + ".00";
+            // "12.5". The device call below gets this padded amount through txtBoxAmount.
+            txtBoxAmount = Amount = txtBoxAmount.Contains(".") ? txtBoxAmount : txtBoxAmount + ".00";
 
             double fee = 0;
 

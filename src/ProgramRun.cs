@@ -96,6 +96,8 @@ namespace SambaPOSExt
 
         static bool IsFileLocked(System.IO.FileInfo file)
         {
+            // A missing file is not locked: it can be written at once.
+            if (!file.Exists) return false;
             try
             {
                 // Exclusive open with FileShare.None fails while another process has the file
@@ -248,9 +250,11 @@ namespace SambaPOSExt
                 Newtonsoft.Json.Linq.JToken json = Newtonsoft.Json.Linq.JObject.Parse(added);
                 jsonObject.Add(json);
             }
+
+            System.IO.File.WriteAllText(file, Newtonsoft.Json.JsonConvert.SerializeObject(jsonObject));
         }
 
-        static string LoadRegitry(string appName, string version, string key_)
+        internal static string LoadRegitry(string appName, string version, string key_)
         {
             try
             {
