@@ -16,7 +16,7 @@ if [ "${1:-}" = test ]; then
     mono "C:/SmartPay App/xunit.console.exe" "C:/SmartPay App/SmartPay.Tests.dll" -parallel none -appdomains denied
   exit
 fi
-dotnet build src -c Release -o "$app" >/dev/null || dotnet build src -c Release -o "$app"
+dotnet build src -c Release -o "$app" -nologo -v q -clp:ErrorsOnly
 rm -rf run/registry && cp -r stubs/registry run/registry
 export MONO_REGISTRY_PATH="$PWD/run/registry"
 python3 stubs/payment_standin.py --fee "${STANDIN_FEE:-1.5}" ${STANDIN_DECLINE:+--decline} & pids=$!
