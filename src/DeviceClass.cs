@@ -81,10 +81,10 @@ namespace SambaPOSExt
             try
             {
                 RegistryKey customRegKey;
-                customRegKey = Registry.LocalMachine.OpenSubKey("Software", true);
-                customRegKey = customRegKey.OpenSubKey(appName, true);
+                customRegKey = Registry.LocalMachine.OpenSubKey("Software", false);
+                customRegKey = customRegKey.OpenSubKey(appName, false);
                 if (customRegKey == null) return "";
-                customRegKey = customRegKey.OpenSubKey(version, true);
+                customRegKey = customRegKey.OpenSubKey(version, false);
                 if (customRegKey == null) return "";
                 return Convert.ToString(customRegKey.GetValue(key_, ""));
             }
@@ -169,6 +169,7 @@ namespace SambaPOSExt
         {
             int i = 0;
             string amount= txtBoxAmount;
+            if (!amount.Contains(".")) amount += ".00";
 
             string decimalValue = amount.Substring(amount.IndexOf(".") + 1);
             if (decimalValue.Length < 2) amount += "0";
@@ -205,7 +206,7 @@ namespace SambaPOSExt
                         {
                             byte[] result = e.Result;
                             string responseString = Encoding.UTF8.GetString(result);
-                            File.WriteAllText("C:\\SmartPay App\\smartpay-respnse.txt", (string)responseString);
+                            try { File.WriteAllText("C:\\SmartPay App\\smartpay-respnse.txt", (string)responseString); } catch (Exception) { }
                             _response = responseString;
                             Console.WriteLine(responseString);
                         }
@@ -214,7 +215,7 @@ namespace SambaPOSExt
                     Task task = Task.Run(() => webClient.UploadValuesAsync(uri, _request));
                     task.ConfigureAwait(false);
                     task.Wait();
-                    while (!exit_)
+                    while (!Volatile.Read(ref exit_))
                     {
                         Application.DoEvents();
                     }
@@ -292,7 +293,7 @@ namespace SambaPOSExt
                     using (WebClient webClient = new WebClient())
                     {
                         _response = SmartPayCreditFee.PollingPolicy.SafeDownloadPollingResponse(webClient, _boll_url);
-                        File.WriteAllText(timeStamp_, _response); 
+                        try { File.WriteAllText(timeStamp_, _response); } catch (Exception) { }
                     }
 
                     o = JObject.Parse(_response);

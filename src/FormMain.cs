@@ -775,8 +775,9 @@ namespace SambaPOSExt
 
             Amount = textBoxAdjust.Text.Contains(".") ? textBoxAdjust.Text : textBoxAdjust.Text + ".00";
 
-            // On a zero amount the button comes back, but timer2 stays off.
-            if (Convert.ToDouble(Amount) == 0.00)
+            // On a zero or non-numeric amount the button comes back, but timer2 stays off.
+            double refundAmount;
+            if (!double.TryParse(Amount, out refundAmount) || refundAmount == 0.00)
             {
                 MessageBox.Show("The amount of refund is 0.00. Please, check and adjust the amount of refund");
                 buttonRefund.Enabled = true;

@@ -40,8 +40,12 @@ namespace SambaPOSExt
             arguments = arguments.Replace("--", "-x");
             string amount = ""; string orderid = ""; string uniqueNum = ""; string payType = "";
 
-            // The argument must have at least four dash-separated fields. With fewer, index 3
-            // throws before anything is logged.
+            // The argument must have at least four dash-separated fields.
+            if (arguments.Split('-').Length < 4)
+            {
+                SaveLogs("0.00", false, false, 0, "Missing fields on arguments detected");
+                return;
+            }
             payType = arguments.Split('-')[3];
             amount = arguments.Split('-')[2];
             uniqueNum = arguments.Split('-')[1];

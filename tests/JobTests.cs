@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -68,6 +69,16 @@ namespace SmartPay.Tests
             Assert.Equal(0.33, (double)Read("recorded-fees.json")[0]["amount"], 6);
             Assert.Equal("12", (string)Read("purchase-started.json")[0]["unique"]);
             Assert.Contains("\"TransactionType\": \"Card.Purchase\", \"AmountTotal\": \"2000\"", StandInLog.ToString());
+        }
+
+        [Fact]
+        public void Purchase_Approved_WhenItsLogFilesCannotBeWritten()
+        {
+            // A folder in the place of each log file makes its write fail.
+            var logs = new[] { App + "smartpay-respnse.txt", App + "pool.txt" };
+            foreach (var log in logs) { File.Delete(log); Directory.CreateDirectory(log); }
+            try { Assert.Equal("true", (string)Purchase(Approving)["status"]); }
+            finally { foreach (var log in logs) Directory.Delete(log); }
         }
 
         [Fact]
