@@ -231,9 +231,9 @@ namespace SambaPOSExt
         SambaPasyment.RoundButton button1;
         System.ComponentModel.BackgroundWorker backgroundWorker1;
 
-        // v3.28a TEST HOTFIX 1
-        bool resultFinalizedV328Test = false;
-        // v3.38 POS-GUARANTEED PURCHASE DOUBLE-PROMPT FIX
-        bool purchaseInFlightV338 = false;
+        // Set by the first SaveLogs or UpdateTransaction; later calls write nothing.
+        bool resultFinalized = false;
+        // Set when Purchase is clicked, so a second click is ignored.
+        bool purchaseInFlight = false;
     }
 }

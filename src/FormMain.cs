@@ -117,9 +117,9 @@ namespace SambaPOSExt
         public void SaveLogs(string amount, bool status, bool refund, double fee, double realy, bool scroll = false)
         {
             // Only the first finalization may write the transaction JSON.
-            if (resultFinalizedV328Test)
+            if (resultFinalized)
                 return;
-            resultFinalizedV328Test = true;
+            resultFinalized = true;
             boolDone = true;
             var data = new PaymentClass();
             data.order = OrderID;
@@ -291,17 +291,15 @@ namespace SambaPOSExt
 
         private void buttonPurchase_Click(object sender, EventArgs e)
         {
-            // v3.38 POS-GUARANTEED PURCHASE DOUBLE-PROMPT FIX
             // A second click while the first card/payment request is still executing is ignored.
-            if (purchaseInFlightV338)
+            if (purchaseInFlight)
                 return;
 
             // Nothing resets the flag or the buttons, because the handler ends by killing the
             // process.
-            purchaseInFlightV338 = true;
+            purchaseInFlight = true;
             button1.Enabled = false;
 
-            // v3.34 POS-GUARANTEED PURCHASE GUARD
             // Mark this exact order+unique as already attempted immediately before
             // the card/payment request starts.
             PurchaseStartPolicy.MarkPurchaseStarted(OrderID, Unique);
@@ -720,10 +718,9 @@ namespace SambaPOSExt
         /// </summary>
         private void UpdateTransaction(string amount)
         {
-            // v3.28a TEST HOTFIX 1
-            if (resultFinalizedV328Test)
+            if (resultFinalized)
                 return;
-            resultFinalizedV328Test = true;
+            resultFinalized = true;
             boolDone = true;
 
             var data = new PaymentClass();
