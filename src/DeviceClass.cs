@@ -54,13 +54,13 @@ namespace SambaPOSExt
             }
         }
 
-        public DeviceClass(string url, string registryID, string registryName, string businessName, string vendorNama)
+        public DeviceClass(string url, string registryID, string registryName, string businessName, string vendorName)
         {
             BaseUrl = url;
             RegistryID = registryID;
             RegistryName= registryName;
             BusinessName = businessName;
-            VendorName = vendorNama;
+            VendorName = vendorName;
         }
 
         public void LoadSettings()
@@ -115,22 +115,22 @@ namespace SambaPOSExt
                 using (WebClient _webClient = new WebClient())
                 {
                     _webClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                    byte[] token = _webClient.UploadValues(_url, _request);
+                    byte[] responseBytes = _webClient.UploadValues(_url, _request);
                     Thread.Sleep(100);
-                    _response = System.Text.Encoding.ASCII.GetString(token);
+                    _response = System.Text.Encoding.ASCII.GetString(responseBytes);
                 }
 
                 if (_response == "") return false;
 
                 JObject o = JObject.Parse(_response);
-                string _polingUrl = o.SelectToken("data").SelectToken("PollingUrl").ToString();
+                string _pollingUrl = o.SelectToken("data").SelectToken("PollingUrl").ToString();
 
                 Thread.Sleep(2000);
 
                 while (true)
                 {
                     using (WebClient webClient2 = new WebClient())
-                        _response = webClient2.DownloadString(_polingUrl);
+                        _response = webClient2.DownloadString(_pollingUrl);
 
                     o = JObject.Parse(_response);
                     string stsPooling = o.SelectToken("transactionStatus").ToString();
@@ -165,7 +165,7 @@ namespace SambaPOSExt
             set { txtBoxAmount=value; }
         }
         
-        public bool Purchase(ref string txtBoxAmount, string txnReference, ref double fee, ref string realAmunt)
+        public bool Purchase(ref string txtBoxAmount, string txnReference, ref double fee, ref string realAmount)
         {
             int i = 0;
             string amount= txtBoxAmount;
@@ -250,8 +250,8 @@ namespace SambaPOSExt
 
                         try
                         {
-                            JToken balance = o.SelectToken("data").SelectToken("AmountSurcharge");
-                            if (balance != null)
+                            JToken surcharge = o.SelectToken("data").SelectToken("AmountSurcharge");
+                            if (surcharge != null)
                             {
                                 fee = Convert.ToDouble(o.SelectToken("data").SelectToken("AmountSurcharge").ToString()) / 100;
                             }
@@ -280,20 +280,20 @@ namespace SambaPOSExt
 
                         bool outcome = true;
                             
-                        txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmunt, _response);
+                        txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmount, _response);
                         return outcome;
                     }
 
                     else return false;
                 }
-                string _boll_url = o.SelectToken("data").SelectToken("PollingUrl").ToString();
-                var timeStamp_ = Application.StartupPath + "\\pool.txt";
+                string _pollingUrl = o.SelectToken("data").SelectToken("PollingUrl").ToString();
+                var pollingLogPath = Application.StartupPath + "\\pool.txt";
                 do
                 {
                     using (WebClient webClient = new WebClient())
                     {
-                        _response = SmartPayCreditFee.PollingPolicy.SafeDownloadPollingResponse(webClient, _boll_url);
-                        try { File.WriteAllText(timeStamp_, _response); } catch (Exception) { }
+                        _response = SmartPayCreditFee.PollingPolicy.SafeDownloadPollingResponse(webClient, _pollingUrl);
+                        try { File.WriteAllText(pollingLogPath, _response); } catch (Exception) { }
                     }
 
                     o = JObject.Parse(_response);
@@ -310,8 +310,8 @@ namespace SambaPOSExt
 
                             try
                             {
-                                JToken balance = o.SelectToken("data").SelectToken("AmountSurcharge");
-                                if (balance != null)
+                                JToken surcharge = o.SelectToken("data").SelectToken("AmountSurcharge");
+                                if (surcharge != null)
                                 {
                                     fee = Convert.ToDouble(o.SelectToken("data").SelectToken("AmountSurcharge").ToString()) / 100;
                                 }
@@ -334,7 +334,7 @@ namespace SambaPOSExt
 
                             bool outcome = true;
 
-                            txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmunt, _response);
+                            txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmount, _response);
                             return outcome;
                         }
                         if (stsPooling.Contains("CANCELLED")) return false;
@@ -379,8 +379,8 @@ namespace SambaPOSExt
                 using (WebClient _webClient = new WebClient())
                 {
                     _webClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                    byte[] token = _webClient.UploadValues(_url, _request);
-                    _response = Encoding.ASCII.GetString(token);
+                    byte[] responseBytes = _webClient.UploadValues(_url, _request);
+                    _response = Encoding.ASCII.GetString(responseBytes);
                 }
             }
             catch
@@ -397,12 +397,12 @@ namespace SambaPOSExt
 
             try
             {
-                string _boll_url = o.SelectToken("data").SelectToken("PollingUrl").ToString();
+                string _pollingUrl = o.SelectToken("data").SelectToken("PollingUrl").ToString();
                 
                 do
                 {
                     using (WebClient webClient = new WebClient())
-                        _response = webClient.DownloadString(_boll_url);
+                        _response = webClient.DownloadString(_pollingUrl);
 
                     o = JObject.Parse(_response);
                     stsPooling = o.SelectToken("transactionStatus").ToString();
@@ -428,7 +428,7 @@ namespace SambaPOSExt
             }
         }
 
-       public bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+       public bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
          return sslPolicyErrors == SslPolicyErrors.None;
         }

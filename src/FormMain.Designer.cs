@@ -41,8 +41,8 @@ namespace SambaPOSExt
             this.textBoxAdjust = new System.Windows.Forms.TextBox();
             this.timer2 = new System.Windows.Forms.Timer(this.components);
             this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
-            this.button1 = new SambaPasyment.RoundButton();
-            this.buttonDone = new SambaPasyment.RoundButton();
+            this.buttonCancel = new SambaPasyment.RoundButton();
+            this.buttonSetting = new SambaPasyment.RoundButton();
             this.buttonRefund = new SambaPasyment.RoundButton();
             this.buttonPurchase = new SambaPasyment.RoundButton();
             this.SuspendLayout();
@@ -97,35 +97,35 @@ namespace SambaPOSExt
             this.backgroundWorker1.WorkerSupportsCancellation = true;
             this.backgroundWorker1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
             // 
-            // button1
+            // buttonCancel
             // 
-            this.button1.BackColor = System.Drawing.Color.White;
-            this.button1.CornerRadius = 30;
-            this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.button1.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button1.Location = new System.Drawing.Point(195, 356);
-            this.button1.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(175, 59);
-            this.button1.TabIndex = 10;
-            this.button1.Text = "Cancel";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonCancel.BackColor = System.Drawing.Color.White;
+            this.buttonCancel.CornerRadius = 30;
+            this.buttonCancel.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonCancel.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonCancel.Location = new System.Drawing.Point(195, 356);
+            this.buttonCancel.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(175, 59);
+            this.buttonCancel.TabIndex = 10;
+            this.buttonCancel.Text = "Cancel";
+            this.buttonCancel.UseVisualStyleBackColor = true;
+            this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
             // 
-            // buttonDone
+            // buttonSetting
             // 
-            this.buttonDone.BackColor = System.Drawing.Color.White;
-            this.buttonDone.CornerRadius = 30;
-            this.buttonDone.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.buttonDone.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.buttonDone.Location = new System.Drawing.Point(12, 356);
-            this.buttonDone.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
-            this.buttonDone.Name = "buttonDone";
-            this.buttonDone.Size = new System.Drawing.Size(175, 59);
-            this.buttonDone.TabIndex = 7;
-            this.buttonDone.Text = "Setting";
-            this.buttonDone.UseVisualStyleBackColor = true;
-            this.buttonDone.Click += new System.EventHandler(this.buttonDone_Click);
+            this.buttonSetting.BackColor = System.Drawing.Color.White;
+            this.buttonSetting.CornerRadius = 30;
+            this.buttonSetting.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonSetting.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonSetting.Location = new System.Drawing.Point(12, 356);
+            this.buttonSetting.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
+            this.buttonSetting.Name = "buttonSetting";
+            this.buttonSetting.Size = new System.Drawing.Size(175, 59);
+            this.buttonSetting.TabIndex = 7;
+            this.buttonSetting.Text = "Setting";
+            this.buttonSetting.UseVisualStyleBackColor = true;
+            this.buttonSetting.Click += new System.EventHandler(this.buttonSetting_Click);
             // 
             // buttonRefund
             // 
@@ -164,10 +164,10 @@ namespace SambaPOSExt
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(383, 422);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.textBoxAdjust);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.buttonDone);
+            this.Controls.Add(this.buttonSetting);
             this.Controls.Add(this.buttonRefund);
             this.Controls.Add(this.buttonPurchase);
             this.Controls.Add(this.textBoxDetail);
@@ -198,15 +198,15 @@ namespace SambaPOSExt
             buttonRefund.FlatStyle = FlatStyle.Flat;
             buttonRefund.UseVisualStyleBackColor = false;
 
-            buttonDone.BackColor = ColorTranslator.FromHtml("#E5E7EB");
-            buttonDone.ForeColor = ColorTranslator.FromHtml("#1F2937");
-            buttonDone.FlatStyle = FlatStyle.Flat;
-            buttonDone.UseVisualStyleBackColor = false;
+            buttonSetting.BackColor = ColorTranslator.FromHtml("#E5E7EB");
+            buttonSetting.ForeColor = ColorTranslator.FromHtml("#1F2937");
+            buttonSetting.FlatStyle = FlatStyle.Flat;
+            buttonSetting.UseVisualStyleBackColor = false;
 
-            button1.BackColor = ColorTranslator.FromHtml("#E5E7EB");
-            button1.ForeColor = ColorTranslator.FromHtml("#1F2937");
-            button1.FlatStyle = FlatStyle.Flat;
-            button1.UseVisualStyleBackColor = false;
+            buttonCancel.BackColor = ColorTranslator.FromHtml("#E5E7EB");
+            buttonCancel.ForeColor = ColorTranslator.FromHtml("#1F2937");
+            buttonCancel.FlatStyle = FlatStyle.Flat;
+            buttonCancel.UseVisualStyleBackColor = false;
 
             buttonPurchase.BackColor = ColorTranslator.FromHtml("#4C1D95");
             buttonPurchase.ForeColor = ColorTranslator.FromHtml("#FFFFFF");
@@ -218,17 +218,17 @@ namespace SambaPOSExt
             buttonRefund.Text = "Refund";
             buttonRefund.Font = new Font(buttonRefund.Font, FontStyle.Bold);
 
-            buttonDone.BackColor = ColorTranslator.FromHtml("#E5E7EB");
-            buttonDone.ForeColor = ColorTranslator.FromHtml("#1F2937");
-            buttonDone.Text = "Setting";
+            buttonSetting.BackColor = ColorTranslator.FromHtml("#E5E7EB");
+            buttonSetting.ForeColor = ColorTranslator.FromHtml("#1F2937");
+            buttonSetting.Text = "Setting";
 
-            button1.BackColor = ColorTranslator.FromHtml("#E5E7EB");
-            button1.ForeColor = ColorTranslator.FromHtml("#1F2937");
+            buttonCancel.BackColor = ColorTranslator.FromHtml("#E5E7EB");
+            buttonCancel.ForeColor = ColorTranslator.FromHtml("#1F2937");
 
         }
 
         #endregion
-        SambaPasyment.RoundButton button1;
+        SambaPasyment.RoundButton buttonCancel;
         System.ComponentModel.BackgroundWorker backgroundWorker1;
 
         // Set by the first SaveLogs or UpdateTransaction; later calls write nothing.

@@ -55,7 +55,7 @@ namespace SambaPOSExt
             InitializeComponent();
         }
 
-        public FormMain(string unique, string orderID, string amount, string paytype, bool licensed)
+        public FormMain(string unique, string orderID, string amount, string paytype, bool debugging)
         {
             InitializeComponent();
             OrderID = orderID;
@@ -92,7 +92,7 @@ namespace SambaPOSExt
         public string totalOrder = "";
         private bool boolDone = false;
 
-        private RoundButton buttonDone;
+        private RoundButton buttonSetting;
         private RoundButton buttonRefund;
 
         private RoundButton buttonPurchase;
@@ -114,7 +114,7 @@ namespace SambaPOSExt
         /// a failed or timed-out write still makes every later call return early, including those
         /// from FormClosing and FormClosed. The recorded fee is the one the caller passes.
         /// </summary>
-        public void SaveLogs(string amount, bool status, bool refund, double fee, double realy, bool scroll = false)
+        public void SaveLogs(string amount, bool status, bool refund, double fee, double real, bool scroll = false)
         {
             // Only the first finalization may write the transaction JSON.
             if (resultFinalized)
@@ -130,7 +130,7 @@ namespace SambaPOSExt
             data.refund = refund;
             data.scroll = scroll;
             data.scroll = scroll;
-            data.real = realy;
+            data.real = real;
 
             var json = JsonConvert.SerializeObject(data);
             var path = @"C:\SmartPay App\transaction-smartpay.json";
@@ -190,21 +190,21 @@ namespace SambaPOSExt
                 str = File.ReadAllText(path);
             }
 
-            var isExsit = false;
+            var exists = false;
             var arr = JArray.Parse(str);
             foreach (var s in arr)
             {
                 // Matching is by string, so a stored 12 matches "12" but not "012".
                 if (s["ticket"].ToString() == id)
                 {
-                    isExsit = true;
+                    exists = true;
                     payfee += (double)s.Last;
 
                     s["amount"] = payfee;
                 }
             }
 
-            if (!isExsit)
+            if (!exists)
             {
                 // The ticket is written as a bare JSON value, so id must be a numeric literal or
                 // JObject.Parse throws.
@@ -259,7 +259,7 @@ namespace SambaPOSExt
             {
                 // This callback is process-wide through ServicePointManager and stays set for
                 // every later HTTPS request.
-                ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertifications);
+                ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);
 
 
                 var payload = "order=" + orderid + "&unique=" + unique;
@@ -283,7 +283,7 @@ namespace SambaPOSExt
             set { txtBoxDetail = value; }
         }
 
-        public string realmount
+        public string RealAmount
         {
             get { return realAmount; }
             set { realAmount = value; }
@@ -298,7 +298,7 @@ namespace SambaPOSExt
             // Nothing resets the flag or the buttons, because the handler ends by killing the
             // process.
             purchaseInFlight = true;
-            button1.Enabled = false;
+            buttonCancel.Enabled = false;
 
             // Mark this exact order+unique as already attempted immediately before
             // the card/payment request starts.
@@ -684,7 +684,7 @@ namespace SambaPOSExt
         /// <summary>
         /// Returns true only when there are no policy errors.
         /// </summary>
-        public bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        public bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         }
@@ -692,7 +692,7 @@ namespace SambaPOSExt
         /// TopMost is dropped so the input box and the settings dialog can appear above this
         /// window. timer2 is stopped because its tick exits the application.
         /// </summary>
-        private void buttonDone_Click(object sender, EventArgs e)
+        private void buttonSetting_Click(object sender, EventArgs e)
         {
             if (!ActivationPolicy.EnsureActivated()) 
                 return;
@@ -902,7 +902,7 @@ namespace SambaPOSExt
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonCancel_Click(object sender, EventArgs e)
         {
             // This must come before Kill. Killing the process skips FormClosing and FormClosed, so
             // this is the only place a cancel writes its failed record.

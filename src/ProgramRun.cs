@@ -140,8 +140,8 @@ namespace SambaPOSExt
             while (true)
             {
                 var file = new System.IO.FileInfo(path);
-                var isLockee = IsFileLocked(file);
-                if (!isLockee)
+                var isLocked = IsFileLocked(file);
+                if (!isLocked)
                 {
                     try
                     {
@@ -191,8 +191,8 @@ namespace SambaPOSExt
             while (true)
             {
                 var file = new System.IO.FileInfo(path);
-                var isLockee = IsFileLocked(file);
-                if (!isLockee)
+                var isLocked = IsFileLocked(file);
+                if (!isLocked)
                 {
                     try
                     {
@@ -277,7 +277,7 @@ namespace SambaPOSExt
             }
         }
 
-        public static bool AcceptAllCertifications(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certification, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        public static bool ValidateServerCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
             // Returns true only when there are no policy errors, so any certificate with errors is
             // rejected.
