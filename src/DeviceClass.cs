@@ -167,7 +167,6 @@ namespace SambaPOSExt
         
         public bool Purchase(ref string txtBoxAmount, string txnReference, ref double fee, ref string realAmount)
         {
-            int i = 0;
             string amount= txtBoxAmount;
             if (!amount.Contains(".")) amount += ".00";
 
@@ -206,7 +205,7 @@ namespace SambaPOSExt
                         {
                             byte[] result = e.Result;
                             string responseString = Encoding.UTF8.GetString(result);
-                            try { File.WriteAllText("C:\\SmartPay App\\smartpay-respnse.txt", (string)responseString); } catch (Exception) { }
+                            try { File.WriteAllText("C:\\SmartPay App\\smartpay-respnse.txt", responseString); } catch (Exception) { }
                             _response = responseString;
                             Console.WriteLine(responseString);
                         }
@@ -238,7 +237,7 @@ namespace SambaPOSExt
             double resultAmount;
             try {
                 JToken data = o.SelectToken("data");
-                if (data[("TransactionResult")] != null)
+                if (data["TransactionResult"] != null)
                 {
                     string _tr = (string)data["TransactionResult"];
                     _tr = _tr.ToUpper();
@@ -267,7 +266,7 @@ namespace SambaPOSExt
                         }
 
                         // belt and braces -- in case wrong propery is given
-                        if (Math.Abs(Convert.ToDouble(txtBoxAmount) - resultAmount) > (double)0.00)
+                        if (Math.Abs(Convert.ToDouble(txtBoxAmount) - resultAmount) > 0.00)
                         {
                             fee = Math.Abs(Convert.ToDouble(txtBoxAmount) - resultAmount);
                         }
@@ -278,10 +277,8 @@ namespace SambaPOSExt
                         Application.DoEvents();
                         Thread.Sleep(10);
 
-                        bool outcome = true;
-                            
                         txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmount, _response);
-                        return outcome;
+                        return true;
                     }
 
                     else return false;
@@ -332,10 +329,8 @@ namespace SambaPOSExt
                             Application.DoEvents();
                             Thread.Sleep(10);
 
-                            bool outcome = true;
-
                             txtBoxAmount = SmartPayCreditFee.Policy.ApplyApprovedPurchaseResult(realAmount, _response);
-                            return outcome;
+                            return true;
                         }
                         if (stsPooling.Contains("CANCELLED")) return false;
                         if (stsPooling.Contains("DECLINED")) return false;
@@ -360,7 +355,6 @@ namespace SambaPOSExt
         public bool Refund(string amount, string txnReference)
         {
 
-            int i = 0;
             Thread.Sleep(500);
             NameValueCollection _request = new NameValueCollection();
             _request.Add("POSRegisterID", RegistryID);

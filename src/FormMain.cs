@@ -129,12 +129,10 @@ namespace SambaPOSExt
             data.unique = Unique;
             data.refund = refund;
             data.scroll = scroll;
-            data.scroll = scroll;
             data.real = real;
 
             var json = JsonConvert.SerializeObject(data);
             var path = @"C:\SmartPay App\transaction-smartpay.json";
-            var t = 0;
             var dateTime = DateTime.Now;
             while (true)
             {
@@ -222,8 +220,7 @@ namespace SambaPOSExt
             {
             }
 
-            var name = JsonConvert.SerializeObject(arr);
-            File.WriteAllText(path, name);
+            File.WriteAllText(path, JsonConvert.SerializeObject(arr));
 
 
         }
@@ -266,7 +263,7 @@ namespace SambaPOSExt
 
 
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                var response = client.UploadString(url, payload);
+                client.UploadString(url, payload);
             }
         }
 
@@ -462,7 +459,6 @@ namespace SambaPOSExt
                 File.WriteAllText(Application.StartupPath + "\\command.txt", command);
 
                 var responseContent = (JObject)task.Result.Data;
-                var token_ = ((JToken)responseContent).First;
 
 
                 File.WriteAllText(Application.StartupPath + "\\errors.txt", task.Result.Errors == null ? "" : task.Result.Errors.ToString());
@@ -481,7 +477,7 @@ namespace SambaPOSExt
                 {
 
                 }
-                return ((JToken)responseContent).First;
+                return responseContent.First;
             }
             catch
             {
@@ -532,10 +528,9 @@ namespace SambaPOSExt
                 File.WriteAllText(Application.StartupPath + "\\" + logfile, command);
 
                 var responseContent = (JObject)task.Result.Data;
-                var token_ = ((JToken)responseContent).First;
 
 
-                var text = ((JObject)responseContent).ToString();
+                var text = responseContent.ToString();
                 File.AppendAllText(Application.StartupPath + "\\" + logfile, "\r\n" + text);
 
                 File.WriteAllText(Application.StartupPath + "\\errors.txt", task.Result.Errors == null ? "" : task.Result.Errors.ToString());
@@ -554,7 +549,7 @@ namespace SambaPOSExt
                 {
 
                 }
-                return ((JToken)responseContent).First;
+                return responseContent.First;
             }
             catch
             {

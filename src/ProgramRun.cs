@@ -71,7 +71,7 @@ namespace SambaPOSExt
             {
                 string cq = "";
             }
-            catch (Exception exg)
+            catch (Exception)
             {
                 SaveLogs("0.00", false, false, 0, "JSON String");
                 return;
@@ -123,7 +123,7 @@ namespace SambaPOSExt
         {
             PaymentClass pc = new PaymentClass();
             pc.order = OrderID;
-            pc.amount = (amount);
+            pc.amount = amount;
             pc.fee = fee;
             pc.status = status ? "true" : "false";
             pc.unique = Unique;
@@ -134,7 +134,6 @@ namespace SambaPOSExt
 
             string path = System.Windows.Forms.Application.StartupPath + "\\transaction-smartpay.json";
 
-            int counter = 0;
             var beginTime = DateTime.Now;
 
             while (true)
@@ -174,7 +173,7 @@ namespace SambaPOSExt
         {
             PaymentClass pc = new PaymentClass();
             pc.order = OrderID;
-            pc.amount = (amount);
+            pc.amount = amount;
             pc.fee = fee;
             pc.status = status ? "true" : "false";
             pc.unique = Unique;
@@ -185,7 +184,6 @@ namespace SambaPOSExt
 
             string path = System.Windows.Forms.Application.StartupPath + "\\transaction-smartpay.json";
 
-            int counter = 0;
             var beginTime = DateTime.Now;
 
             while (true)
@@ -271,7 +269,7 @@ namespace SambaPOSExt
                 if (key == null) return "";
                 return Convert.ToString(key.GetValue(key_, ""));
             }
-            catch (Exception ap)
+            catch (Exception)
             {
                 return "";
             }
